@@ -1,0 +1,13 @@
+namespace Common.SecurityItems
+{
+    /// <summary>
+    /// Account seeded as administrator; these constants must match whatever creates or signs in the
+    /// account.
+    /// </summary>
+    public static class DefaultAdminUser
+    {
+        public const string Email = "support@portal.example";
+        public const string UserName = "Admin.Support";
+        public const string Pword = "<default-password>";
+    }
+}

@@ -1,0 +1,59 @@
+using Common.Services.Abstract;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Cors;
+using Microsoft.AspNetCore.Mvc;
+using System;
+
+namespace ApiCore.Controllers.v1
+{
+    [ApiController]
+    [EnableCors("SiteCors")]
+    [Produces("application/json")]
+    [Route("api/[controller]")]
+    public class BlobController : ControllerBase
+    {
+        private readonly IBlobStoreService _blobStoreService;
+
+        public BlobController(IBlobStoreService blobStoreService)
+        {
+            _blobStoreService = blobStoreService;
+        }
+
+        [HttpGet("GetBlobUriFromFilename")]
+        [ProducesResponseType(typeof(Common.Models.GenericErrorHandlerModel<string>), 200)]
+        public IActionResult GetBlobUriFromFilename(string fileName, int uploadType)
+        {
+            var response = _blobStoreService.GetBlobUri(fileName, uploadType);
+            try 
+            {
+                return Ok(response.Model);
+            }
+            catch (Exception ex) {
+                return BadRequest(ex.Message);
+            }
+        }
+
+        [HttpGet("Test")]
+        [AllowAnonymous]
+        public IActionResult Test()
+        {
+            string filename = "logo.svg";
+            string url = "https://samplestorage.blob.example/rss-feeds/logo.svg?sp=r&sig=SAS_TOKEN_PLACEHOLDER";
+            _blobStoreService.CreateFromUrl(filename, url, Common.Enums.BlobContainerNames.Requests);
+            return Ok();
+        }
+
+        [HttpPost("UploadBlobFile")]
+        [AllowAnonymous]
+        public string UploadBlobFile()
+        {
+            string filename = "logo.svg";
+
+            return "success";
+        }
+
+
+
+
+    }
+}
