@@ -18,6 +18,7 @@ namespace Business
             // Scoped, so one TokenService instance is shared within a single request and a new one
             // is made per request.
             services.AddScoped<ITokenService, TokenService>();
+            services.AddScoped<IEmailService, EmailService>();
         }
     }
 }

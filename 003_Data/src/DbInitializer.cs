@@ -147,9 +147,11 @@ namespace Data
         }
 
         /// <summary>
-        /// Same pattern as ApplyRolesToUserAdmin, but for the PortalUser role.
+        /// Same pattern as ApplyRolesToUserAdmin, but for the PortalUser role. It takes the store
+        /// typed with ApplicationRole, since the plain store looks roles up as IdentityRole, which
+        /// this context does not map.
         /// </summary>
-        public static async Task ApplyRolesToPortalUser(VALSANOContext dbContext, UserStore<ApplicationUser> userStore, ApplicationUser user)
+        public static async Task ApplyRolesToPortalUser(VALSANOContext dbContext, UserStore<ApplicationUser, ApplicationRole, VALSANOContext> userStore, ApplicationUser user)
         {
             if (user == null)
             {

@@ -106,6 +106,13 @@ namespace Common.Services.Concrete
             return result;
         }
 
+        /// <inheritdoc/>
+        public async Task<GenericErrorHandlerModel<T>> CreateFromFilePath<T>(byte[] imageByteArr, string fileName, int uploadType)
+        {
+            var created = await CreateFile(imageByteArr, fileName, uploadType);
+            return new GenericErrorHandlerModel<T>((T)Convert.ChangeType(created.Data, typeof(T))) { Status = created.Status, Message = created.Message };
+        }
+
         public GenericErrorHandlerModel<string> CreateFromUrl(string fileName, string url, BlobContainerNames blobContainerType)
         {
             var result = new GenericErrorHandlerModel<string>(String.Empty);

@@ -26,7 +26,7 @@ namespace ApiCore.Controllers.v1
             var response = _blobStoreService.GetBlobUri(fileName, uploadType);
             try 
             {
-                return Ok(response.Model);
+                return Ok(response.Data);
             }
             catch (Exception ex) {
                 return BadRequest(ex.Message);
@@ -39,7 +39,7 @@ namespace ApiCore.Controllers.v1
         {
             string filename = "logo.svg";
             string url = "https://samplestorage.blob.example/rss-feeds/logo.svg?sp=r&sig=SAS_TOKEN_PLACEHOLDER";
-            _blobStoreService.CreateFromUrl(filename, url, Common.Enums.BlobContainerNames.Requests);
+            _blobStoreService.CreateFromUrl(filename, url, Common.Enums.BlobContainerNames.RssFeeds);
             return Ok();
         }
 

@@ -1,11 +1,11 @@
 using Microsoft.AspNetCore.Mvc.Filters;
 
-namespace Common.Helpers
+namespace Business.Helpers
 {
     /// <summary>
     /// Action filter with no overrides, so it adds no behaviour.
     /// </summary>
-    public class GenericTokenHelper1 : ActionFilterAttribute
+    public class GenericTokenHelper : ActionFilterAttribute
     {
         
     }
