@@ -19,6 +19,7 @@ namespace Business
             // is made per request.
             services.AddScoped<ITokenService, TokenService>();
             services.AddScoped<IEmailService, EmailService>();
+            services.AddScoped<IAccountService, AccountService>();
         }
     }
 }

@@ -1,5 +1,6 @@
 using AutoMapper;
 using Business.ViewModels;
+using Business.ViewModels.IdentityViewModels;
 using Data.Models;
 using System;
 using System.Linq;
@@ -35,6 +36,9 @@ namespace Business
                 .ForMember(d => d.LockoutEnabled, o => o.Ignore())
                 .ForMember(d => d.AccessFailedCount, o => o.Ignore())
                 .ForMember(d => d.UserToken, o => o.Ignore());
+
+            CreateMap<ApplicationUser, UserDetailViewModel>();
+            CreateMap<ApplicationUser, UserListingViewModel>();
         }
     }
 }

@@ -31,6 +31,11 @@ namespace Data.Models
         public bool AgreeTermsAndConditions { get; set; }
 
         /// <summary>
+        /// A disabled account: its password still checks out, but login is refused.
+        /// </summary>
+        public bool Deleted { get; set; }
+
+        /// <summary>
         /// Login tokens owned by this user. The foreign key is configured in VALSANOContext.
         /// </summary>
         public virtual ICollection<UserToken> UserToken { get; set; }

@@ -1,4 +1,5 @@
 using Data.Models;
+using Data.Models.Entity;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Identity.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore;
@@ -11,6 +12,8 @@ namespace Data.Models.Domain
     public class VALSANOContext : IdentityDbContext<ApplicationUser, ApplicationRole, string>
     {
         public virtual DbSet<UserToken> UserToken { get; set; }
+        public virtual DbSet<Tag> Tag { get; set; }
+        public virtual DbSet<UserTag> UserTag { get; set; }
 
         private readonly IHttpContextAccessor _httpContextAccessor;
 
