@@ -20,6 +20,8 @@ namespace Business
             services.AddScoped<ITokenService, TokenService>();
             services.AddScoped<IEmailService, EmailService>();
             services.AddScoped<IAccountService, AccountService>();
+            services.AddScoped<ITagService, TagService>();
+            services.AddScoped<IOCOInsightsService, OCOInsightsService>();
         }
     }
 }

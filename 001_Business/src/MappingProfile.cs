@@ -2,6 +2,7 @@ using AutoMapper;
 using Business.ViewModels;
 using Business.ViewModels.IdentityViewModels;
 using Data.Models;
+using Data.Models.Entity;
 using System;
 using System.Linq;
 
@@ -39,6 +40,11 @@ namespace Business
 
             CreateMap<ApplicationUser, UserDetailViewModel>();
             CreateMap<ApplicationUser, UserListingViewModel>();
+
+            CreateMap<TagModel, Tag>().ForMember(d => d.Id, o => o.Ignore());
+            CreateMap<Tag, TagViewModel>();
+            CreateMap<VALSANOInsight, VALSANOInsightViewModel>()
+                .ForMember(d => d.Tags, o => o.MapFrom(s => s.Tags.Select(t => t.Tag)));
         }
     }
 }

@@ -14,6 +14,8 @@ namespace Data.Models.Domain
         public virtual DbSet<UserToken> UserToken { get; set; }
         public virtual DbSet<Tag> Tag { get; set; }
         public virtual DbSet<UserTag> UserTag { get; set; }
+        public virtual DbSet<VALSANOInsight> VALSANOInsight { get; set; }
+        public virtual DbSet<VALSANOInsightTag> VALSANOInsightTag { get; set; }
 
         private readonly IHttpContextAccessor _httpContextAccessor;
 

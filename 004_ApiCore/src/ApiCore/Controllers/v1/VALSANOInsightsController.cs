@@ -2,6 +2,7 @@ using Business.Helpers;
 using Business.Services.Abstract;
 using Business.ViewModels;
 using Common.Models;
+using Common.Services.Abstract;
 using Data.Models;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Hosting;
@@ -24,10 +25,10 @@ namespace ApiCore.Controllers.v1
     {
         private readonly IOCOInsightsService _valsanoInsightService;
         private readonly UserManager<ApplicationUser> _userManager;
-        private readonly IAzureStorageService _azureStorage;
+        private readonly IBlobStoreService _azureStorage;
         private readonly IHostEnvironment _server;
 
-        public VALSANOInsightsController(IOCOInsightsService valsanoInsightService, UserManager<ApplicationUser> userManager, IAzureStorageService azureStorage, IHostEnvironment server)
+        public VALSANOInsightsController(IOCOInsightsService valsanoInsightService, UserManager<ApplicationUser> userManager, IBlobStoreService azureStorage, IHostEnvironment server)
         {
             _valsanoInsightService = valsanoInsightService;
             _userManager = userManager;
@@ -42,7 +43,7 @@ namespace ApiCore.Controllers.v1
             var user = await _userManager.GetUserAsync(HttpContext.User);
             if (user == null) return BadRequest("User not found");
             Guid.TryParse(user.Id, out Guid userId);
-            var result = await _valsanoInsightService.CreateNewInsight(model, userId, Common.Enums.VALSANOInsightTypes.Default);
+            var result = await _valsanoInsightService.CreateNewInsight(model, userId, Common.Enums.VALSANOInsightTypes.VALSANOInsight);
             return Ok(result);
         }
 
@@ -54,7 +55,7 @@ namespace ApiCore.Controllers.v1
             var user = await _userManager.GetUserAsync(HttpContext.User);
             if (user == null) return BadRequest("User not found");
             Guid.TryParse(user.Id, out Guid userId);
-            var result = await _valsanoInsightService.CreateNewInsight(model, userId, Common.Enums.VALSANOInsightTypes.VALSANOInsightFileUpload);
+            var result = await _valsanoInsightService.CreateNewInsight(model, userId, Common.Enums.VALSANOInsightTypes.FileUpload);
             return Ok(result);
         }
 
@@ -124,7 +125,7 @@ namespace ApiCore.Controllers.v1
         [ProducesResponseType(404)]
         public async Task<IActionResult> SearchVALSANOInsightsByTagDesc(string tagDesc)
         {
-            if (tagDesc == string.Empty) return BadRequest();
+            if (string.IsNullOrEmpty(tagDesc)) return BadRequest();
             var result = await _valsanoInsightService.SearchVALSANOInsightsByTagDesc(tagDesc);
             if (result == null) return NotFound();
             return Ok(result);
@@ -173,7 +174,7 @@ namespace ApiCore.Controllers.v1
         public async Task<IActionResult> SearchVALSANOInsightsByTitle(string wordSearch)
         {
 
-            if (wordSearch == string.Empty) return BadRequest();
+            if (string.IsNullOrEmpty(wordSearch)) return BadRequest();
             var result = await _valsanoInsightService.SearchVALSANOInsightsByTitle(wordSearch);
             if (result == null) return NotFound();
             return Ok(result);
@@ -185,7 +186,7 @@ namespace ApiCore.Controllers.v1
         [ProducesResponseType(404)]
         public async Task<IActionResult> SearchVALSANOInsightsByContent(string wordSearch)
         {
-            if (wordSearch == string.Empty) return BadRequest();
+            if (string.IsNullOrEmpty(wordSearch)) return BadRequest();
             var result = await _valsanoInsightService.SearchVALSANOInsightsByContent(wordSearch);
             if (result == null) return NotFound();
             return Ok(result);
