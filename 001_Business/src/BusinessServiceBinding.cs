@@ -22,6 +22,8 @@ namespace Business
             services.AddScoped<IAccountService, AccountService>();
             services.AddScoped<ITagService, TagService>();
             services.AddScoped<IOCOInsightsService, OCOInsightsService>();
+            services.AddScoped<ICountryService, CountryService>();
+            services.AddScoped<ICurrencyService, CurrencyService>();
         }
     }
 }

@@ -1,8 +1,10 @@
 using AutoMapper;
 using Business.ViewModels;
 using Business.ViewModels.IdentityViewModels;
+using Business.ViewModels.RegistrationViewModels;
 using Data.Models;
 using Data.Models.Entity;
+using Microsoft.AspNetCore.Identity;
 using System;
 using System.Linq;
 
@@ -17,13 +19,10 @@ namespace Business
         public MappingProfile()
         {
             CreateMap<int[], string>().ConvertUsing(ids => ids == null ? null : string.Join(",", ids));
-            CreateMap<string, int[]>().ConvertUsing(text => string.IsNullOrEmpty(text)
-                ? Array.Empty<int>()
-                : text.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray());
+            CreateMap<string, int[]>().ConvertUsing(text => ToIds(text));
 
-            CreateMap<UserCreateViewModel, ApplicationUser>()
-                .ForMember(d => d.Email, o => o.MapFrom(s => s.Email))
-                .ForMember(d => d.UserName, o => o.MapFrom(s => s.UserName ?? s.Email))
+            // Sign-up models derive from IdentityUser; their identity fields are never copied.
+            CreateMap<IdentityUser, ApplicationUser>()
                 .ForMember(d => d.Id, o => o.Ignore())
                 .ForMember(d => d.NormalizedEmail, o => o.Ignore())
                 .ForMember(d => d.NormalizedUserName, o => o.Ignore())
@@ -37,14 +36,35 @@ namespace Business
                 .ForMember(d => d.LockoutEnabled, o => o.Ignore())
                 .ForMember(d => d.AccessFailedCount, o => o.Ignore())
                 .ForMember(d => d.UserToken, o => o.Ignore());
+            CreateMap<UserCreateViewModel, ApplicationUser>()
+                .IncludeBase<IdentityUser, ApplicationUser>()
+                .ForMember(d => d.Email, o => o.MapFrom(s => s.Email))
+                .ForMember(d => d.UserName, o => o.MapFrom(s => s.UserName ?? s.Email))
+                .ForAllMembers(o => o.Condition((source, destination, member) => member != null));
+            CreateMap<RegistrationCreateViewModel, ApplicationUser>()
+                .IncludeBase<IdentityUser, ApplicationUser>()
+                .ForMember(d => d.UserName, o => o.MapFrom(s => s.UserName ?? s.Email));
 
             CreateMap<ApplicationUser, UserDetailViewModel>();
             CreateMap<ApplicationUser, UserListingViewModel>();
+            CreateMap<ApplicationUser, UserViewModel>();
+            CreateMap<ApplicationUser, UserModel>();
 
             CreateMap<TagModel, Tag>().ForMember(d => d.Id, o => o.Ignore());
             CreateMap<Tag, TagViewModel>();
             CreateMap<VALSANOInsight, VALSANOInsightViewModel>()
                 .ForMember(d => d.Tags, o => o.MapFrom(s => s.Tags.Select(t => t.Tag)));
+
+            CreateMap<Sector, SectorModel>();
+            CreateMap<Reason, ReasonModel>();
+            CreateMap<Currency, CurrencyViewModel>();
+            CreateMap<CurrencyCreateViewModel, Currency>();
+        }
+
+        private static int[] ToIds(string text)
+        {
+            return (text ?? string.Empty).Split(',', StringSplitOptions.TrimEntries)
+                .Where(id => int.TryParse(id, out _)).Select(int.Parse).ToArray();
         }
     }
 }

@@ -28,7 +28,11 @@ BusinessServiceBinding.BindServices(services);
 
 services.AddHttpContextAccessor();
 services.AddDbContext<VALSANOContext>(o => o.UseSqlite(builder.Configuration.GetConnectionString("DefaultConnection")));
-services.AddIdentity<ApplicationUser, ApplicationRole>(o => o.SignIn.RequireConfirmedEmail = true)
+services.AddIdentity<ApplicationUser, ApplicationRole>(o =>
+    {
+        o.SignIn.RequireConfirmedEmail = true;
+        o.User.RequireUniqueEmail = true;
+    })
     .AddEntityFrameworkStores<VALSANOContext>()
     .AddDefaultTokenProviders();
 

@@ -1,7 +1,11 @@
 using Business.Models;
+using Business.ViewModels;
 using Business.ViewModels.IdentityViewModels;
+using Business.ViewModels.RegistrationViewModels;
 using Common.Models;
+using Common.Models.SearchModels;
 using Data.Models;
+using Data.Models.Entity;
 using Microsoft.AspNetCore.Identity;
 using System;
 using System.Collections.Generic;
@@ -71,5 +75,30 @@ namespace Business.Services.Abstract
         /// The addresses an Admin may log in from, separated by ';'.
         /// </summary>
         string GetRestrictedIpAddresses();
+
+        IEnumerable<RegCompanyType> GetRegCompanyTypes();
+        IEnumerable<Sector> GetSectors();
+        IEnumerable<Reason> GetReasons();
+        IEnumerable<RegActivityOption> GetRegActivities();
+
+        /// <summary>
+        /// The sign-ups below create a PortalUser and mail the confirmation link; the result holds
+        /// the Identity result, and on success the new user's id in Message.
+        /// </summary>
+        Task<GenericErrorHandlerModel<IdentityResult>> RegisterUser(RegistrationCreateViewModel model);
+        Task<GenericErrorHandlerModel<IdentityResult>> RegisteredUser(UserCreateViewModel model);
+
+        /// <summary>
+        /// Creates the user when id is empty, else updates the user with this id.
+        /// </summary>
+        Task<GenericErrorHandlerModel<IdentityResult>> CreateOrUpdateUser(UserCreateViewModel model, string id);
+        Task<GenericErrorHandlerModel<IdentityResult>> UpdateUser(UserCreateViewModel model, string id);
+
+        /// <summary>
+        /// One page of users whose user name, email, name or company holds the search key.
+        /// </summary>
+        Task<GenericCollectionResultModel<SearchBaseModel, UserViewModel>> GetUserList(int page, int limit, string searchKey);
+        Task<UserModel> GetUser(string id);
+        Task<GenericErrorHandlerModel<IdentityResult>> DeleteUser(string id);
     }
 }

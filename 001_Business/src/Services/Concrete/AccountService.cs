@@ -1,10 +1,13 @@
 using AutoMapper;
+using Business.Helpers;
 using Business.Models;
 using Business.Services.Abstract;
 using Business.ViewModels;
 using Business.ViewModels.IdentityViewModels;
+using Business.ViewModels.RegistrationViewModels;
 using Common;
 using Common.Models;
+using Common.Models.SearchModels;
 using Common.SecurityItems;
 using Data.Models;
 using Data.Models.Domain;
@@ -252,6 +255,115 @@ namespace Business.Services.Concrete
         public string GetRestrictedIpAddresses()
         {
             return _appSettings.RestrictedIpAddresses ?? string.Empty;
+        }
+
+        /// <inheritdoc/>
+        public IEnumerable<RegCompanyType> GetRegCompanyTypes()
+        {
+            return _context.RegCompanyTypes.ToList();
+        }
+
+        /// <inheritdoc/>
+        public IEnumerable<Sector> GetSectors()
+        {
+            return _context.Sectors.OrderBy(s => s.Description).ToList();
+        }
+
+        /// <inheritdoc/>
+        public IEnumerable<Reason> GetReasons()
+        {
+            return _context.Reasons.ToList();
+        }
+
+        /// <inheritdoc/>
+        public IEnumerable<RegActivityOption> GetRegActivities()
+        {
+            return _context.RegActivityOptions.ToList();
+        }
+
+        /// <inheritdoc/>
+        public async Task<GenericErrorHandlerModel<IdentityResult>> RegisterUser(RegistrationCreateViewModel model)
+        {
+            return await CreateUser(_mapper.Map<ApplicationUser>(model), model.Password);
+        }
+
+        /// <inheritdoc/>
+        public async Task<GenericErrorHandlerModel<IdentityResult>> RegisteredUser(UserCreateViewModel model)
+        {
+            return await CreateUser(_mapper.Map<ApplicationUser>(model), model.Password);
+        }
+
+        /// <inheritdoc/>
+        public async Task<GenericErrorHandlerModel<IdentityResult>> CreateOrUpdateUser(UserCreateViewModel model, string id)
+        {
+            return string.IsNullOrEmpty(id) ? await RegisteredUser(model) : await UpdateUser(model, id);
+        }
+
+        /// <inheritdoc/>
+        public async Task<GenericErrorHandlerModel<IdentityResult>> UpdateUser(UserCreateViewModel model, string id)
+        {
+            var user = await _userManager.FindByIdAsync(id);
+            if (user == null) return UserNotFound();
+
+            _mapper.Map(model, user);
+            return IdentityOutcome(await _userManager.UpdateAsync(user), user.Id);
+        }
+
+        /// <inheritdoc/>
+        public async Task<GenericCollectionResultModel<SearchBaseModel, UserViewModel>> GetUserList(int page, int limit, string searchKey)
+        {
+            var users = _userManager.Users;
+            if (!string.IsNullOrEmpty(searchKey))
+            {
+                var pattern = $"%{searchKey}%";
+                users = users.Where(u => EF.Functions.Like(u.UserName, pattern) || EF.Functions.Like(u.Email, pattern)
+                    || EF.Functions.Like(u.FullName, pattern) || EF.Functions.Like(u.CompanyName, pattern));
+            }
+            return await PagedResult.Create(users.OrderBy(u => u.UserName), page, limit, searchKey, _mapper.Map<List<UserViewModel>>);
+        }
+
+        /// <inheritdoc/>
+        public async Task<UserModel> GetUser(string id)
+        {
+            var user = await _userManager.FindByIdAsync(id);
+            return user == null ? null : _mapper.Map<UserModel>(user);
+        }
+
+        /// <inheritdoc/>
+        public async Task<GenericErrorHandlerModel<IdentityResult>> DeleteUser(string id)
+        {
+            var user = await _userManager.FindByIdAsync(id);
+            if (user == null) return UserNotFound();
+            return IdentityOutcome(await _userManager.DeleteAsync(user), id);
+        }
+
+        private async Task<GenericErrorHandlerModel<IdentityResult>> CreateUser(ApplicationUser user, string password)
+        {
+            var result = await _userManager.CreateAsync(user, password ?? string.Empty);
+            if (result.Succeeded)
+            {
+                await _userManager.AddToRoleAsync(user, RoleNames.PortalUser);
+                await SendNewUserConfirmEmail(user);
+            }
+            return IdentityOutcome(result, user.Id);
+        }
+
+        private static GenericErrorHandlerModel<IdentityResult> UserNotFound()
+        {
+            var result = IdentityOutcome(IdentityResult.Failed(new IdentityError { Code = "UserNotFound", Description = "User not found." }), null);
+            result.Status = LoggingEvents.GetItemErrorNotExists;
+            return result;
+        }
+
+        private static GenericErrorHandlerModel<IdentityResult> IdentityOutcome(IdentityResult result, string userId)
+        {
+            return new GenericErrorHandlerModel<IdentityResult>(result)
+            {
+                Status = result.Succeeded ? 1 : LoggingEvents.InvalidItem,
+                Message = result.Succeeded ? userId : string.Join(" ", result.Errors.Select(e => e.Description)),
+                success = result.Succeeded,
+                error = !result.Succeeded
+            };
         }
 
         private async Task<bool> UpdateAccount(string userId, Action<ApplicationUser> change)

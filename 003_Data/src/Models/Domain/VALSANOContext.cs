@@ -16,6 +16,13 @@ namespace Data.Models.Domain
         public virtual DbSet<UserTag> UserTag { get; set; }
         public virtual DbSet<VALSANOInsight> VALSANOInsight { get; set; }
         public virtual DbSet<VALSANOInsightTag> VALSANOInsightTag { get; set; }
+        public virtual DbSet<GlobalRegion> GlobalRegions { get; set; }
+        public virtual DbSet<Country> Countries { get; set; }
+        public virtual DbSet<Sector> Sectors { get; set; }
+        public virtual DbSet<Reason> Reasons { get; set; }
+        public virtual DbSet<RegCompanyType> RegCompanyTypes { get; set; }
+        public virtual DbSet<RegActivityOption> RegActivityOptions { get; set; }
+        public virtual DbSet<Currency> Currency { get; set; }
 
         private readonly IHttpContextAccessor _httpContextAccessor;
 
@@ -48,6 +55,8 @@ namespace Data.Models.Domain
                     .WithMany(c => c.UserToken)
                     .HasForeignKey(uc => uc.UserId);
             });
+
+            LookupData.Seed(modelBuilder);
         }
     }
 }

@@ -2,13 +2,13 @@ using Microsoft.AspNetCore.Identity;
 using Data.Models.Domain;
 using System.Collections.Generic;
 
-namespace Business.ViewModels
+namespace Business.ViewModels.RegistrationViewModels
 {
     /// <summary>
     /// Same sign-up shape as UserCreateViewModel, but the multi-select lists are held as single
     /// strings.
     /// </summary>
-    public class UserCreateModel : IdentityUser
+    public class RegistrationCreateViewModel : IdentityUser
     {
         public  string FullName { get; set; }
         public string CompanyName { get; set; }
