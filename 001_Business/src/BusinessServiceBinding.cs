@@ -24,6 +24,7 @@ namespace Business
             services.AddScoped<IOCOInsightsService, OCOInsightsService>();
             services.AddScoped<ICountryService, CountryService>();
             services.AddScoped<ICurrencyService, CurrencyService>();
+            services.AddScoped<IEventService, EventService>();
         }
     }
 }

@@ -1,5 +1,6 @@
 using AutoMapper;
 using Business.ViewModels;
+using Business.ViewModels.EventViewModels;
 using Business.ViewModels.IdentityViewModels;
 using Business.ViewModels.RegistrationViewModels;
 using Data.Models;
@@ -59,6 +60,8 @@ namespace Business
             CreateMap<Reason, ReasonModel>();
             CreateMap<Currency, CurrencyViewModel>();
             CreateMap<CurrencyCreateViewModel, Currency>();
+            CreateMap<EventCreateViewModel, Event>();
+            CreateMap<Event, EventViewModel>();
         }
 
         private static int[] ToIds(string text)

@@ -23,6 +23,8 @@ namespace Data.Models.Domain
         public virtual DbSet<RegCompanyType> RegCompanyTypes { get; set; }
         public virtual DbSet<RegActivityOption> RegActivityOptions { get; set; }
         public virtual DbSet<Currency> Currency { get; set; }
+        public virtual DbSet<Event> Events { get; set; }
+        public virtual DbSet<EventUser> EventUsers { get; set; }
 
         private readonly IHttpContextAccessor _httpContextAccessor;
 
