@@ -40,7 +40,7 @@ namespace Business
             CreateMap<UserCreateViewModel, ApplicationUser>()
                 .IncludeBase<IdentityUser, ApplicationUser>()
                 .ForMember(d => d.Email, o => o.MapFrom(s => s.Email))
-                .ForMember(d => d.UserName, o => o.MapFrom(s => s.UserName ?? s.Email))
+                .ForMember(d => d.UserName, o => o.MapFrom((s, d) => s.UserName ?? d.UserName ?? s.Email))
                 .ForAllMembers(o => o.Condition((source, destination, member) => member != null));
             CreateMap<RegistrationCreateViewModel, ApplicationUser>()
                 .IncludeBase<IdentityUser, ApplicationUser>()

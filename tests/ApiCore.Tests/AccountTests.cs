@@ -121,7 +121,9 @@ namespace ApiCore.Tests
             Assert.Equal("Ann Lee", (await ApiFactory.Json(updated)).GetProperty("fullName").GetString());
             Assert.Equal(HttpStatusCode.BadRequest, (await _client.PutAsJsonAsync("api/Account/UpdateUserAccount", new { id = "unknown" })).StatusCode);
 
-            Assert.Equal(HttpStatusCode.OK, (await _client.PostAsync($"api/Account/DeleteAccount?id={id}", null)).StatusCode);
+            var sso = await _client.PostAsJsonAsync("api/SSOAuth/login", new { email = "details@test.example", password = "Passw0rd!" });
+            Assert.Equal(HttpStatusCode.OK, sso.StatusCode);
+            Assert.Equal("\"Deleted User\"", await (await _client.PostAsync($"api/Account/DeleteAccount?id={id}", null)).Content.ReadAsStringAsync());
             Assert.Equal(HttpStatusCode.BadRequest, (await _client.GetAsync($"api/Account/GetAccount?id={id}")).StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, (await _client.PostAsync($"api/Account/DeleteAccount?id={id}", null)).StatusCode);
         }
@@ -145,7 +147,8 @@ namespace ApiCore.Tests
             Assert.Equal(HttpStatusCode.Unauthorized, (await _client.GetAsync("api/Account/GetRoleClaims?role=LiveHost")).StatusCode);
             Assert.Equal(HttpStatusCode.Forbidden, (await portal.GetAsync("api/Account/GetRoleClaims?role=LiveHost")).StatusCode);
             Assert.Equal(new[] { "allow" }, await admin.GetFromJsonAsync<string[]>("api/Account/GetRoleClaims?role=LiveHost"));
-            Assert.Contains("Action:CanHost", await _client.GetStringAsync("api/Account/GetAllClaims"));
+            var claims = await ApiFactory.Json(await _client.GetAsync("api/Account/GetAllClaims"));
+            Assert.Equal(new[] { "Action:CanHost" }, claims.EnumerateArray().Select(c => c.GetProperty("key").GetString()));
 
             var all = await _client.GetFromJsonAsync<Common.Models.StubViewModel[]>("api/Account/GetStubsRoles");
             var seeded = await ApiFactory.Json(await admin.PostAsync($"api/Account/DeleteCustomRole?id={all.First(r => r.Desc == "LiveHost").Id}", null));

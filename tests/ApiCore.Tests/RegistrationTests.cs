@@ -93,8 +93,12 @@ namespace ApiCore.Tests
 
             await _factory.NewConfirmedUser("profile");
             var self = await _factory.ClientFor("profile@test.example", "Passw0rd!");
-            await self.PutAsJsonAsync("api/Registration/UpdateUserProfile", new { fullName = "Own Name" });
-            Assert.Equal("Own Name", (await ApiFactory.Json(await self.GetAsync("api/Registration/Get"))).GetProperty("fullName").GetString());
+            await self.PutAsJsonAsync("api/Registration/UpdateUserProfile", new { fullName = "Own Name", email = "moved@test.example" });
+            var own = await ApiFactory.Json(await self.GetAsync("api/Registration/Get"));
+            Assert.Equal("Own Name", own.GetProperty("fullName").GetString());
+            Assert.Equal("moved@test.example", own.GetProperty("email").GetString());
+            Assert.Equal("profile", own.GetProperty("userName").GetString());
+            Assert.Equal(HttpStatusCode.OK, (await _client.PostAsJsonAsync("api/Account/login-username", new { username = "profile", password = "Passw0rd!" })).StatusCode);
 
             var page = await ApiFactory.Json(await admin.GetAsync("api/Registration/GetUserList?Page=1&Limit=1&SearchKey=Managed"));
             Assert.Equal(1, page.GetProperty("totalRecords").GetInt32());

@@ -5,6 +5,9 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Azure.Storage.Blobs;
+using Data.Models.Domain;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace ApiCore.Tests
 {
@@ -64,8 +67,19 @@ namespace ApiCore.Tests
             Assert.Equal("Annual image", (await ApiFactory.Json(await client.GetAsync($"api/VALSANOInsights/GetInsight?id={id}"))).GetProperty("title").GetString());
             Assert.Equal(HttpStatusCode.NotFound, (await store.GetAsync(uri)).StatusCode);
 
+            // The same file name in an earlier day's folder is the one the insight points at.
+            var earlier = newUri.Replace(DateTime.UtcNow.ToString("yyyy-MM-dd"), "2020-01-01");
+            var name = new Uri(newUri).Segments.Last();
+            await new BlobContainerClient("UseDevelopmentStorage=true", "insight-images").UploadBlobAsync("2020-01-01/" + name, new BinaryData(bytes));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<VALSANOContext>();
+                (await context.VALSANOInsight.FindAsync(Guid.Parse(id))).FileUri = earlier;
+                await context.SaveChangesAsync();
+            }
             Assert.Equal(HttpStatusCode.OK, (await client.PostAsync($"api/VALSANOInsights/DeleteInsight?id={id}", null)).StatusCode);
-            Assert.Equal(HttpStatusCode.NotFound, (await store.GetAsync(newUri)).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, (await store.GetAsync(earlier)).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await store.GetAsync(newUri)).StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"api/VALSANOInsights/GetInsight?id={id}")).StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsync($"api/VALSANOInsights/DeleteInsight?id={id}", null)).StatusCode);
         }

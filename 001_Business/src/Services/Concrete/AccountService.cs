@@ -138,8 +138,7 @@ namespace Business.Services.Concrete
         {
             var stored = await _context.RoleClaims.Select(c => new { c.ClaimType, c.ClaimValue })
                 .Union(_context.UserClaims.Select(c => new { c.ClaimType, c.ClaimValue })).ToListAsync();
-            return new[] { new Claim(TokenPolicyClaimTypes.ActionCanCreateClient, UserClaimValues.Allow) }
-                .Concat(TokenPolicyClaimTypes.ClaimValues.Select(c => new Claim(c.Key, c.Value)))
+            return TokenPolicyClaimTypes.ClaimValues.Select(c => new Claim(c.Key, c.Value))
                 .Concat(stored.Select(c => new Claim(c.ClaimType, c.ClaimValue)));
         }
 

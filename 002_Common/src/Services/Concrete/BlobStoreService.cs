@@ -266,7 +266,7 @@ namespace Common.Services.Concrete
                     var containerName = (BlobContainerNames)uploadType;
                     var blobContainer = blobClient.GetContainerReference(containerName.Description());
 
-                    string directoryName = DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd") + "/";
+                    string directoryName = uri.Segments[uri.Segments.Length - 2];
                     var blob = blobContainer.GetDirectoryReference(directoryName).GetBlockBlobReference(filename);
 
                     await blob.DeleteAsync();

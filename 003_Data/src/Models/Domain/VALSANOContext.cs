@@ -55,7 +55,8 @@ namespace Data.Models.Domain
                 // key.
                 entity.HasOne(uc => uc.User)
                     .WithMany(c => c.UserToken)
-                    .HasForeignKey(uc => uc.UserId);
+                    .HasForeignKey(uc => uc.UserId)
+                    .OnDelete(DeleteBehavior.Cascade);
             });
 
             LookupData.Seed(modelBuilder);
