@@ -52,7 +52,6 @@ services.AddAuthentication(o =>
 services.AddAuthorization(o =>
 {
     o.AddPolicy(TokenPolicyTypes.Sadmin, p => p.RequireRole(RoleNames.Admin));
-    o.AddPolicy(TokenPolicyTypes.PortalUser, p => p.RequireRole(RoleNames.PortalUser, RoleNames.Admin));
 });
 services.AddCors(o => o.AddPolicy(SecurityPolicy.SiteCorsPolicy,
     p => p.WithOrigins(appSettings.SiteUrl).AllowAnyHeader().AllowAnyMethod()));

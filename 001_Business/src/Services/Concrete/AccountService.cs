@@ -176,7 +176,7 @@ namespace Business.Services.Concrete
         public async Task<T> GetUserById<T>(string id) where T : class
         {
             var user = await _userManager.FindByIdAsync(id) ?? new ApplicationUser { Id = null };
-            return user as T ?? _mapper.Map<T>(user);
+            return user as T;
         }
 
         /// <inheritdoc/>

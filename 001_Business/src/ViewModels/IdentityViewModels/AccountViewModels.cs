@@ -49,7 +49,6 @@ namespace Business.ViewModels.IdentityViewModels
         public string UserName { get; set; }
 
         [Required]
-        [EmailAddress]
         public string Email { get; set; }
 
         [Required]

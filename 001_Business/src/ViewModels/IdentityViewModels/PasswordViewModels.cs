@@ -8,7 +8,6 @@ namespace Business.ViewModels.IdentityViewModels
     public class ForgotPasswordViewModel
     {
         [Required]
-        [EmailAddress]
         public string Email { get; set; }
     }
 
@@ -27,7 +26,6 @@ namespace Business.ViewModels.IdentityViewModels
     public class ResetPasswordViewModel
     {
         [Required]
-        [EmailAddress]
         public string Email { get; set; }
 
         [Required]
