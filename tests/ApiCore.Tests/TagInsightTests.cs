@@ -68,7 +68,7 @@ namespace ApiCore.Tests
             Assert.Equal(HttpStatusCode.NotFound, (await store.GetAsync(uri)).StatusCode);
 
             // The same file name in an earlier day's folder is the one the insight points at.
-            var earlier = newUri.Replace(DateTime.UtcNow.ToString("yyyy-MM-dd"), "2020-01-01");
+            var earlier = newUri.Replace(new Uri(newUri).Segments[^2], "2020-01-01/");
             var name = new Uri(newUri).Segments.Last();
             await new BlobContainerClient("UseDevelopmentStorage=true", "insight-images").UploadBlobAsync("2020-01-01/" + name, new BinaryData(bytes));
             using (var scope = _factory.Services.CreateScope())
