@@ -66,7 +66,7 @@ namespace Data
         /// The check is on the exact user name, so if the seeded account is renamed, the next run
         /// creates a second admin.
         /// </summary>
-        public static async Task SeedUserAdmin(VALSANOContext dbContext, UserStore<ApplicationUser, ApplicationRole, VALSANOContext> userStore)
+        public static async Task SeedUserAdmin(VALSANOContext dbContext, UserStore<ApplicationUser, ApplicationRole, VALSANOContext> userStore, string pword)
         {
             if (dbContext.Users.Any(o => o.UserName == "Admin.Support"))
             {
@@ -86,7 +86,7 @@ namespace Data
                 LockoutEnabled = true,
 
             };
-            var passwordHash = new PasswordHasher<ApplicationUser>().HashPassword(user, "<SEED_PASSWORD>");
+            var passwordHash = new PasswordHasher<ApplicationUser>().HashPassword(user, pword);
             user.PasswordHash = passwordHash;
 
             await userStore.CreateAsync(user);
@@ -121,7 +121,7 @@ namespace Data
         /// Takes the plain UserStore&lt;ApplicationUser&gt;, unlike SeedUserAdmin. That store must
         /// still point at this same database for the existence check to agree with it.
         /// </summary>
-        public static async Task SeedPortalUser(VALSANOContext dbContext, UserStore<ApplicationUser> userStore)
+        public static async Task SeedPortalUser(VALSANOContext dbContext, UserStore<ApplicationUser> userStore, string pword)
         {
             if (dbContext.Users.Any(o => o.UserName == "portal.user@portal.example"))
             {
@@ -139,7 +139,7 @@ namespace Data
                 LockoutEnabled = true,
 
             };
-            var passwordHash = new PasswordHasher<ApplicationUser>().HashPassword(user, "<SEED_PASSWORD>");
+            var passwordHash = new PasswordHasher<ApplicationUser>().HashPassword(user, pword);
             user.PasswordHash = passwordHash;
 
             await userStore.CreateAsync(user);

@@ -18,7 +18,7 @@ namespace ApiCore.Tests
     {
         public const string AdminEmail = "support@portal.example";
         public const string PortalEmail = "portal.user@portal.example";
-        public const string SeedPassword = "<SEED_PASSWORD>";
+        public const string SeedPassword = "Seeded-Test-Pw1";
 
         public static readonly string RepoRoot = FindRoot();
         public static readonly string Mailbox = Path.Combine(RepoRoot, "stubs", "mailbox");
@@ -27,6 +27,8 @@ namespace ApiCore.Tests
         protected override void ConfigureWebHost(IWebHostBuilder builder)
         {
             builder.UseSetting("ConnectionStrings:DefaultConnection", $"Data Source={_db}");
+            builder.UseSetting("DefaultAdminUser:Pword", SeedPassword);
+            builder.UseSetting("DefaultPortalUser:Pword", SeedPassword);
         }
 
         private static string FindRoot()

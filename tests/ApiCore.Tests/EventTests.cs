@@ -28,6 +28,11 @@ namespace ApiCore.Tests
             var bulk = await ApiFactory.Json(await client.PostAsJsonAsync("api/Event/CreateBulkEvent", new[] { Event("Bulk one", "2030-03-01"), Event("Bulk two", "2030-03-02") }));
             Assert.Equal(2, bulk.GetArrayLength());
 
+            var portal = await _factory.ClientFor(ApiFactory.PortalEmail);
+            await portal.PostAsJsonAsync($"api/Event/UpdateEvent?id={id}", Event("Changed by another", "2030-02-01"));
+            Assert.Contains("code 7000", await (await portal.DeleteAsync($"api/Event/DeleteEvent?id={id}")).Content.ReadAsStringAsync());
+            Assert.Equal("Harbour talk 2030", (await ApiFactory.Json(await client.GetAsync($"api/Event/Get?id={id}"))).GetProperty("title").GetString());
+
             Assert.Equal(HttpStatusCode.OK, (await client.DeleteAsync($"api/Event/DeleteEvent?id={id}")).StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"api/Event/Get?id={id}")).StatusCode);
             var again = await client.DeleteAsync($"api/Event/DeleteEvent?id={id}");
@@ -66,6 +71,11 @@ namespace ApiCore.Tests
 
             Assert.Equal(1, (await ApiFactory.Json(await portal.GetAsync($"api/Event/UnregisterEvent?eventId={id}"))).GetProperty("status").GetInt32());
             Assert.DoesNotContain("Reef meetup", Titles(await List(portal, "GetMyEvents?Page=1&Limit=50")));
+
+            await admin.PostAsync($"api/Event/RegisterEvent?eventId={id}", null);
+            var adminId = (await ApiFactory.Json(await admin.GetAsync("api/Registration/Get"))).GetProperty("id").GetString();
+            Assert.Equal(HttpStatusCode.Forbidden, (await portal.GetAsync($"api/Event/UnregisterEvent?eventId={id}&userId={adminId}")).StatusCode);
+            Assert.Contains("Reef meetup", Titles(await List(admin, "GetMyEvents?Page=1&Limit=50")));
 
             await portal.PostAsync($"api/Event/RegisterEvent?eventId={id}", null);
             var portalId = (await ApiFactory.Json(await portal.GetAsync("api/Registration/Get"))).GetProperty("id").GetString();

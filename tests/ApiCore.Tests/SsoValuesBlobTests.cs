@@ -8,10 +8,12 @@ namespace ApiCore.Tests
     [Collection("api")]
     public class SsoValuesBlobTests
     {
+        private readonly ApiFactory _factory;
         private readonly HttpClient _client;
 
         public SsoValuesBlobTests(ApiFactory factory)
         {
+            _factory = factory;
             _client = factory.CreateClient();
         }
 
@@ -53,7 +55,8 @@ namespace ApiCore.Tests
         {
             var uri = await _client.GetFromJsonAsync<string>("api/Blob/GetBlobUriFromFilename?fileName=a.png&uploadType=20");
             Assert.Equal("http://127.0.0.1:10000/devstoreaccount1/insight-images/a.png", uri);
-            Assert.Equal(HttpStatusCode.OK, (await _client.GetAsync("api/Blob/Test")).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, (await _client.GetAsync("api/Blob/Test")).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await (await _factory.ClientFor(ApiFactory.PortalEmail)).GetAsync("api/Blob/Test")).StatusCode);
             var upload = await _client.PostAsync("api/Blob/UploadBlobFile", null);
             Assert.Equal("\"success\"", await upload.Content.ReadAsStringAsync());
         }

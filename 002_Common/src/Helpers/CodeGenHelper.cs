@@ -20,8 +20,7 @@ namespace Common.Helpers
                 // '+' and '/' become 'x' and 'l' so the code is letters and digits only.
                 var random = Convert.ToBase64String(bytes).Replace("+", "x").Replace("/", "l");
 
-                // forceUpperCase is ignored here, so this code keeps mixed case.
-                return random;
+                return forceUpperCase ? random.ToUpper() : random;
             }
         }
 

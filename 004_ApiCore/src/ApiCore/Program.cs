@@ -71,9 +71,9 @@ using (var scope = app.Services.CreateScope())
     await DbInitializer.SeedRoles(provider);
     await DbInitializer.SeedRoleClaims(provider);
     var userStore = new UserStore<ApplicationUser, ApplicationRole, VALSANOContext>(context);
-    await DbInitializer.SeedUserAdmin(context, userStore);
+    await DbInitializer.SeedUserAdmin(context, userStore, builder.Configuration["DefaultAdminUser:Pword"]);
     await DbInitializer.ApplyRolesToUserAdmin(context, userStore, context.Users.FirstOrDefault(u => u.UserName == DefaultAdminUser.UserName));
-    await DbInitializer.SeedPortalUser(context, new UserStore<ApplicationUser>(context));
+    await DbInitializer.SeedPortalUser(context, new UserStore<ApplicationUser>(context), builder.Configuration["DefaultPortalUser:Pword"]);
     await DbInitializer.ApplyRolesToPortalUser(context, userStore, context.Users.FirstOrDefault(u => u.UserName == DefaultPortalUser.UserName));
 }
 

@@ -15,7 +15,7 @@ namespace Business.Services.Abstract
         Task<EventViewModel> CreateNewEvent(EventCreateViewModel model, Guid userId);
 
         /// <summary>
-        /// Updates the event with this id; null when there is none.
+        /// Updates the event with this id; null when there is none or the user did not create it.
         /// </summary>
         Task<EventViewModel> UpdateEvent(EventUpdateViewModel model, Guid userId, int id);
 
@@ -47,8 +47,9 @@ namespace Business.Services.Abstract
         Task<GenericCollectionResultModel<SearchBaseModel, EventViewModel>> GetMyEvents(int page, int limit, Guid userId);
 
         /// <summary>
-        /// Returns 1 when the event is deleted, another code otherwise.
+        /// Returns 1 when the event is deleted, NotAllowed when the user did not create it, another
+        /// code otherwise.
         /// </summary>
-        Task<int> DeleteEvent(int id);
+        Task<int> DeleteEvent(int id, Guid userId);
     }
 }

@@ -37,7 +37,7 @@ namespace Business.Services.Concrete
         public async Task<EventViewModel> UpdateEvent(EventUpdateViewModel model, Guid userId, int id)
         {
             var entity = await _context.Events.FindAsync(id);
-            if (entity == null) return null;
+            if (entity == null || entity.CreatedBy != userId) return null;
 
             _mapper.Map(model, entity);
             entity.ModifiedBy = userId;
@@ -116,10 +116,11 @@ namespace Business.Services.Concrete
         }
 
         /// <inheritdoc/>
-        public async Task<int> DeleteEvent(int id)
+        public async Task<int> DeleteEvent(int id, Guid userId)
         {
             var entity = await _context.Events.FindAsync(id);
             if (entity == null) return LoggingEvents.GetItemErrorNotExists;
+            if (entity.CreatedBy != userId) return LoggingEvents.NotAllowed;
 
             _context.Events.Remove(entity);
             await _context.SaveChangesAsync();

@@ -134,7 +134,7 @@ namespace ApiCore.Controllers.v1
         {
             var u = await _userManager.FindByEmailAsync(email);
             if (u == null) return false;
-            if (!u.EmailConfirmed) ResendEmailUserAccount(u.Id.ToString());
+            if (!u.EmailConfirmed) await ResendEmailUserAccount(u.Id.ToString());
             return true;
         }
 
@@ -438,7 +438,7 @@ namespace ApiCore.Controllers.v1
             {
                 ModelState.AddModelError(result.Code.ToString(), result.Message);
             }
-            return BadRequest();
+            return BadRequest(ModelState);
 
 
         }
@@ -645,8 +645,13 @@ namespace ApiCore.Controllers.v1
 
             if (user != null)
             {
-                await _userManager.DeleteAsync(user);
-                return Ok("Deleted User");
+                var result = await _userManager.DeleteAsync(user);
+                if (result.Succeeded) return Ok("Deleted User");
+                foreach (var error in result.Errors)
+                {
+                    ModelState.AddModelError("DeleteAccount", error.Description);
+                }
+                return BadRequest(ModelState);
             }
             else
             {

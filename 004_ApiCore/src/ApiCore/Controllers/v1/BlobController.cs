@@ -1,7 +1,9 @@
+using Common;
 using Common.Services.Abstract;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
 using System;
 
 namespace ApiCore.Controllers.v1
@@ -13,10 +15,12 @@ namespace ApiCore.Controllers.v1
     public class BlobController : ControllerBase
     {
         private readonly IBlobStoreService _blobStoreService;
+        private readonly AppSettings _appSettings;
 
-        public BlobController(IBlobStoreService blobStoreService)
+        public BlobController(IBlobStoreService blobStoreService, IOptions<AppSettings> appSettings)
         {
             _blobStoreService = blobStoreService;
+            _appSettings = appSettings.Value;
         }
 
         [HttpGet("GetBlobUriFromFilename")]
@@ -34,11 +38,11 @@ namespace ApiCore.Controllers.v1
         }
 
         [HttpGet("Test")]
-        [AllowAnonymous]
+        [Authorize]
         public IActionResult Test()
         {
             string filename = "logo.svg";
-            string url = "https://samplestorage.blob.example/rss-feeds/logo.svg?sp=r&sig=SAS_TOKEN_PLACEHOLDER";
+            string url = "https://samplestorage.blob.example/rss-feeds/logo.svg?" + _appSettings.AzureSASToken;
             _blobStoreService.CreateFromUrl(filename, url, Common.Enums.BlobContainerNames.RssFeeds);
             return Ok();
         }

@@ -2,6 +2,7 @@ using Business.Helpers;
 using Business.Services.Abstract;
 using Business.ViewModels.EventViewModels;
 using Common.Models;
+using Common.SecurityItems;
 using Data.Models;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Identity;
@@ -95,6 +96,7 @@ namespace BelmeTix.Controllers.v1
 				Guid.TryParse(user.Id, out Guid userId1);
 				userId = userId1.ToString();
 			}
+			else if (userId != _userManager.GetUserId(User) && !User.IsInRole(RoleNames.Admin)) return Forbid();
 
 			var result = await _eventService.UnregisterEvent(userId, eventId);
 			return Ok(result);
@@ -196,7 +198,12 @@ namespace BelmeTix.Controllers.v1
 		{
 			if (id == 0) return BadRequest("Error deleting event: Empty id");
 
-			var result = await _eventService.DeleteEvent(id);
+			var user = await _userManager.GetUserAsync(User);
+			if (user == null) return BadRequest("User not found");
+
+			Guid.TryParse(user.Id, out Guid userId);
+
+			var result = await _eventService.DeleteEvent(id, userId);
 			if (result == 1) return Ok();
 
 			ModelState.AddModelError("Error", "Error deleting event: code " + result);

@@ -73,6 +73,7 @@ namespace SSOBackendApi.Controllers.v1
                     existsusertoken.JwtToken = result.Data;
                     // The IsActive flag is left as it was when an existing row is updated.
                     _context.SaveChanges();
+                    HttpContext.Session.SetString("TokenId", existsusertoken.JwtToken);
                 }
                 else
                 {
@@ -83,8 +84,6 @@ namespace SSOBackendApi.Controllers.v1
 
                     _context.UserToken.Add(usertoken);
                     _context.SaveChanges();
-                    // The token goes into the session only when a row is created, not when an
-                    // existing row is updated.
                     HttpContext.Session.SetString("TokenId", usertoken.JwtToken);
                 }
                 // A token can be present while Status is not 200, so the status still decides
