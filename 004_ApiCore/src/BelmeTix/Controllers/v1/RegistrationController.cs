@@ -14,7 +14,7 @@ using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc;
 
-namespace BelmeTix.Controllers.V1
+namespace BelmeTix.Controllers.v1
 {
 	[ApiController]
 	[EnableCors("SiteCors")]
