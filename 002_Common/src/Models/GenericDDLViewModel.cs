@@ -12,7 +12,7 @@ namespace Common.Models
     /// <summary>
     /// Same shape, keyed by int.
     /// </summary>
-    public class GenericDDLViewModel1
+    public class GenericDDLIntViewModel
     {
         public int Id { get; set; }
         public string Name { get; set; }

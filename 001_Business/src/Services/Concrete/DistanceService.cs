@@ -33,9 +33,9 @@ namespace Business.Services.Concrete
             ErrorModel<DistanceModel> vResult = new ErrorModel<DistanceModel>();
 
             Distance distance = new Distance();
-            double distanceinmiles = 0;
-            DistanceResult drt = new DistanceResult();
-            DistanceResult drt1 = new DistanceResult();
+            double calculatedDistance = 0;
+            DistanceResult sourceRecord = new DistanceResult();
+            DistanceResult destinationRecord = new DistanceResult();
             try
             {
                 // Loads the whole collection and matches in memory, so cost grows with every
@@ -48,31 +48,31 @@ namespace Business.Services.Concrete
                     // read wins.
                     if (source == item.ZipCode && !string.IsNullOrEmpty(item.City))
                     {
-                        drt.Latitude = item.Latitude;
-                        drt.Longitude = item.Longitude;
-                        drt.ZipCode = item.ZipCode;
-                        drt.City = item.City;
+                        sourceRecord.Latitude = item.Latitude;
+                        sourceRecord.Longitude = item.Longitude;
+                        sourceRecord.ZipCode = item.ZipCode;
+                        sourceRecord.City = item.City;
                     }
 
                     if (destination == item.ZipCode && !string.IsNullOrEmpty(item.City))
                     {
-                        drt1.Latitude = item.Latitude;
-                        drt1.Longitude = item.Longitude;
-                        drt1.ZipCode = item.ZipCode;
-                        drt1.City = item.City;
+                        destinationRecord.Latitude = item.Latitude;
+                        destinationRecord.Longitude = item.Longitude;
+                        destinationRecord.ZipCode = item.ZipCode;
+                        destinationRecord.City = item.City;
                     }
                     
                 });
                // An unmatched code leaves default coordinates, so a distance is still computed
                // rather than an error returned.
-               distanceinmiles = distance.CalculateDistance(drt.Latitude, drt1.Latitude, drt.Longitude, drt1.Longitude);
+               calculatedDistance = distance.CalculateDistance(sourceRecord.Latitude, destinationRecord.Latitude, sourceRecord.Longitude, destinationRecord.Longitude);
 
                 DistanceModel model = new DistanceModel();
-                model.Distance = distanceinmiles;
-                // The unit is fixed here, whatever the variable name suggests.
+                model.Distance = calculatedDistance;
+                // The unit is fixed here.
                 model.Unit = "km";
-                model.SourceAssociateCity = drt.City;
-                model.DestinationAssociateCity = drt1.City;
+                model.SourceAssociateCity = sourceRecord.City;
+                model.DestinationAssociateCity = destinationRecord.City;
                 vResult.Data = model;
             }
             catch (Exception ex)
@@ -86,7 +86,6 @@ namespace Business.Services.Concrete
         {
             ErrorModel<List<ZipModel>> vResult = new ErrorModel<List<ZipModel>>();
             List<ZipModel> models = new List<ZipModel>();
-            DistanceResult drt = new DistanceResult();
 
             try
             {

@@ -21,8 +21,8 @@ namespace ApiCore.Extensions
         public static string GetCurrentUserId(this ClaimsPrincipal principal)
         {
             // Returns null when the principal has no nameidentifier claim.
-            string userType = principal.FindFirst("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier")?.Value;
-            return userType;
+            string userId = principal.FindFirst("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier")?.Value;
+            return userId;
         }
         public static ICollection<string> GetRoles(this ClaimsPrincipal principal)
         {
@@ -37,10 +37,10 @@ namespace ApiCore.Extensions
         public static Guid? GetClientId(this ClaimsPrincipal principal)
         {
             // Returns null when "clientRef" is missing, empty or not a parseable Guid.
-            string appId = principal.FindFirst("clientRef")?.Value;
-            if (string.IsNullOrEmpty(appId)) return null;
-            Guid appIdValue;
-            if (Guid.TryParse(appId, out appIdValue)) return appIdValue;
+            string clientId = principal.FindFirst("clientRef")?.Value;
+            if (string.IsNullOrEmpty(clientId)) return null;
+            Guid clientIdValue;
+            if (Guid.TryParse(clientId, out clientIdValue)) return clientIdValue;
             return null;
         }
     }

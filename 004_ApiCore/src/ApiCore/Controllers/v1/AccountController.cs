@@ -715,12 +715,12 @@ namespace ApiCore.Controllers.v1
             var user = await _userManager.GetUserAsync(User);
             if (user == null) return BadRequest("User not found");
 
-            Guid.TryParse(user.Id, out var result);
+            Guid.TryParse(user.Id, out var userId);
 
-            var resultt = await _accountService.GetTags(result);
+            var result = await _accountService.GetTags(userId);
 
-            if (resultt == null) return NotFound();
-            return Ok(resultt);
+            if (result == null) return NotFound();
+            return Ok(result);
         }
 
         /// <summary>
@@ -739,9 +739,9 @@ namespace ApiCore.Controllers.v1
             var user = await _userManager.GetUserAsync(User);
             if (user == null) return BadRequest("User not found");
 
-            Guid.TryParse(user.Id, out var result);
+            Guid.TryParse(user.Id, out var userId);
 
-            var actionResult = await _accountService.UpdateTag(model, result,id);
+            var actionResult = await _accountService.UpdateTag(model, userId,id);
 
             return Ok(actionResult);
         }

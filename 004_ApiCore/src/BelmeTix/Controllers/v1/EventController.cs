@@ -93,8 +93,8 @@ namespace BelmeTix.Controllers.v1
 				var user = await _userManager.GetUserAsync(User);
 				if (user == null) return BadRequest("User not found");
 
-				Guid.TryParse(user.Id, out Guid userId1);
-				userId = userId1.ToString();
+				Guid.TryParse(user.Id, out Guid currentUserId);
+				userId = currentUserId.ToString();
 			}
 			else if (userId != _userManager.GetUserId(User) && !User.IsInRole(RoleNames.Admin)) return Forbid();
 

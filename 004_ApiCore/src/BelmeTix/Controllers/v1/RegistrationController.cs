@@ -39,7 +39,7 @@ namespace BelmeTix.Controllers.v1
 		[HttpGet("GetCompanyTypes")]
         [ProducesResponseType(typeof(IEnumerable<GenericDDLViewModel>), 200)]
         [ProducesResponseType(400)]
-        public IActionResult GetCompanyTypesAsync()
+        public IActionResult GetCompanyTypes()
 		{
 			var companytype = _accountService.GetRegCompanyTypes()
 			.Select(x => new GenericDDLViewModel { Id = x.Id, Name = x.Description })
