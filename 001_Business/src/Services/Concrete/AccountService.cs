@@ -125,10 +125,10 @@ namespace Business.Services.Concrete
             else
             {
                 var deleted = await _roleManager.DeleteAsync(role);
-                result.Status = deleted.Succeeded ? 1 : LoggingEvents.RemoveItemError;
+                result.Status = deleted.Succeeded ? LoggingEvents.GenericOk : LoggingEvents.RemoveItemError;
                 result.Message = deleted.Succeeded ? "Ok" : string.Join(" ", deleted.Errors.Select(e => e.Description));
             }
-            result.success = result.Status == 1;
+            result.success = result.Status == LoggingEvents.GenericOk;
             result.error = !result.success;
             return result;
         }
@@ -166,7 +166,7 @@ namespace Business.Services.Concrete
             var updated = await _userManager.UpdateAsync(user);
             return new ServiceResult<UserDetailViewModel>
             {
-                Code = updated.Succeeded ? 1 : LoggingEvents.UpdateItemError,
+                Code = updated.Succeeded ? LoggingEvents.GenericOk : LoggingEvents.UpdateItemError,
                 Model = _mapper.Map<UserDetailViewModel>(user),
                 Message = string.Join(" ", updated.Errors.Select(e => e.Description))
             };
@@ -196,7 +196,7 @@ namespace Business.Services.Concrete
             {
                 return new ServiceResult<UserListingViewModel> { Code = LoggingEvents.GetItemErrorNotExists, Message = "Failed to add user" };
             }
-            return new ServiceResult<UserListingViewModel> { Code = 1, Model = _mapper.Map<UserListingViewModel>(user), Message = "Ok" };
+            return new ServiceResult<UserListingViewModel> { Code = LoggingEvents.GenericOk, Model = _mapper.Map<UserListingViewModel>(user), Message = "Ok" };
         }
 
         /// <inheritdoc/>
@@ -358,7 +358,7 @@ namespace Business.Services.Concrete
         {
             return new GenericErrorHandlerModel<IdentityResult>(result)
             {
-                Status = result.Succeeded ? 1 : LoggingEvents.InvalidItem,
+                Status = result.Succeeded ? LoggingEvents.GenericOk : LoggingEvents.InvalidItem,
                 Message = result.Succeeded ? userId : string.Join(" ", result.Errors.Select(e => e.Description)),
                 success = result.Succeeded,
                 error = !result.Succeeded

@@ -124,7 +124,7 @@ namespace Business.Services.Concrete
 
             _context.Events.Remove(entity);
             await _context.SaveChangesAsync();
-            return 1;
+            return LoggingEvents.GenericOk;
         }
 
         private static IQueryable<Event> Search(IQueryable<Event> events, string searchKey)
@@ -145,8 +145,8 @@ namespace Business.Services.Concrete
             {
                 Status = status,
                 Message = message,
-                success = status == 1,
-                error = status != 1
+                success = status == LoggingEvents.GenericOk,
+                error = status != LoggingEvents.GenericOk
             };
         }
     }

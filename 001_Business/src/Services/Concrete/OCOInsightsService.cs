@@ -43,7 +43,7 @@ namespace Business.Services.Concrete
             if (insightType == VALSANOInsightTypes.FileUpload)
             {
                 var stored = await StoreFile(model.File);
-                if (stored.Status != 1)
+                if (stored.Status != LoggingEvents.GenericOk)
                 {
                     result.Status = stored.Status;
                     result.Message = stored.Message;
@@ -56,7 +56,7 @@ namespace Business.Services.Concrete
             _context.VALSANOInsight.Add(insight);
             await _context.SaveChangesAsync();
             result.Data = await GetInsight(insight.Id);
-            result.Status = 1;
+            result.Status = LoggingEvents.GenericOk;
             result.Message = "Ok";
             result.success = true;
             return result;
@@ -71,7 +71,7 @@ namespace Business.Services.Concrete
             if (model.File != null)
             {
                 var stored = await StoreFile(model.File);
-                if (stored.Status != 1) return null;
+                if (stored.Status != LoggingEvents.GenericOk) return null;
                 await DeleteFile(insight.FileUri);
                 insight.FileUri = stored.Data;
             }
@@ -93,7 +93,7 @@ namespace Business.Services.Concrete
             await DeleteFile(insight.FileUri);
             _context.VALSANOInsight.Remove(insight);
             await _context.SaveChangesAsync();
-            return 1;
+            return LoggingEvents.GenericOk;
         }
 
         /// <inheritdoc/>

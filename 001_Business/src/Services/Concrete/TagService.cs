@@ -70,7 +70,7 @@ namespace Business.Services.Concrete
 
             _context.Tag.Remove(tag);
             await _context.SaveChangesAsync();
-            return 1;
+            return LoggingEvents.GenericOk;
         }
     }
 }

@@ -46,19 +46,19 @@ namespace Common.Services.Concrete
                 var properties = await blob.GetPropertiesAsync();
                 if (properties != null)
                 {
-                    result.Status = 1;
+                    result.Status = LoggingEvents.GenericOk;
                     result.Message = "Ok";
                     result.Data = fileName;
                 }
                 else
                 {
-                    result.Status = 5010;
+                    result.Status = LoggingEvents.FileCreateError;
                     result.Message = "FileCreateError";
                 }
             }
             catch (Exception exc)
             {
-                result.Status = 5020;
+                result.Status = LoggingEvents.FileCreateUnexpectedError;
                 result.Message = exc.Message;
             }
             return result;
@@ -88,19 +88,19 @@ namespace Common.Services.Concrete
                 {
                     Microsoft.WindowsAzure.Storage.Blob.CloudBlockBlob blockBlob = blobContainer.GetBlockBlobReference(genFileName);
                     await blockBlob.UploadFromByteArrayAsync(ImageByte, 0, ImageByte.Length);
-                    result.Status = 1;
+                    result.Status = LoggingEvents.GenericOk;
                     result.Message = "Ok";
                     result.Data = blockBlob.Uri.AbsoluteUri;
                 }
                 else
                 {
-                    result.Status = 5010;
+                    result.Status = LoggingEvents.FileCreateError;
                     result.Message = "FileCreateError";
                 }
             }
             catch (Exception exc)
             {
-                result.Status = 5020;
+                result.Status = LoggingEvents.FileCreateUnexpectedError;
                 result.Message = exc.Message;
             }
             return result;
@@ -131,7 +131,7 @@ namespace Common.Services.Concrete
             }
             catch (Exception exc)
             {
-                result.Status = 5010;
+                result.Status = LoggingEvents.FileCreateError;
                 result.Message = exc.Message + Environment.NewLine + exc.GetBaseException().Message;
             }
             return result;
@@ -148,7 +148,7 @@ namespace Common.Services.Concrete
                 var container = new BlobContainerClient(_configuration.GetConnectionString("BlobStoreConnection"), containerName);
                 var blobClient = container.GetBlobClient(fileName);
                 var uri = blobClient.Uri.AbsoluteUri;
-                result.Status = 1;
+                result.Status = LoggingEvents.GenericOk;
                 result.Data = uri;
             }
             catch (Exception exc)
@@ -224,7 +224,7 @@ namespace Common.Services.Concrete
             if (string.IsNullOrEmpty(blobUri))
             {
                 result.Data = true;
-                result.Status = 1;
+                result.Status = LoggingEvents.GenericOk;
             }
             else
             {
@@ -236,7 +236,7 @@ namespace Common.Services.Concrete
                 catch (Exception exc)
                 {
                     result.Data = false;
-                    result.Status = result.Data ? 1 : 4031;
+                    result.Status = result.Data ? LoggingEvents.GenericOk : LoggingEvents.RemoveItemsError;
                     result.Message = exc.Message;
                 }
             }
@@ -252,7 +252,7 @@ namespace Common.Services.Concrete
             if (string.IsNullOrEmpty(blobUri))
             {
                 result.Data = true;
-                result.Status = 1;
+                result.Status = LoggingEvents.GenericOk;
             }
             else
             {
@@ -274,7 +274,7 @@ namespace Common.Services.Concrete
                 catch (Exception exc)
                 {
                     result.Data = false;
-                    result.Status = result.Data ? 1 : 4031;
+                    result.Status = result.Data ? LoggingEvents.GenericOk : LoggingEvents.RemoveItemsError;
                     result.Message = exc.Message;
                 }
             }

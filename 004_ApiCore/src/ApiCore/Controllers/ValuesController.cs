@@ -1,4 +1,5 @@
 using Business.Services.Abstract;
+using Common;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
@@ -27,8 +28,8 @@ namespace ApiCore.Controllers
         [HttpGet]
         public ActionResult<IEnumerable<string>> Get()
         {
-            // Event id 1000 tags this entry so it can be filtered in the logs.
-            _logger.LogInformation(1000, "Getting values");
+            // The event id tags this entry so it can be filtered in the logs.
+            _logger.LogInformation(LoggingEvents.GetItem, "Getting values");
             return new string[] { "value1", "value2" };
         }
     }

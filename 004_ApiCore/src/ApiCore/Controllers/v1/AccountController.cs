@@ -433,7 +433,7 @@ namespace ApiCore.Controllers.v1
         public async Task<IActionResult> UpdateUserAccount(UserDetailViewModel vm)
         {
             var result = await _accountService.UpdateUser(vm);
-            if (result.Code == 1) return Ok(result.Model);
+            if (result.Code == LoggingEvents.GenericOk) return Ok(result.Model);
             if (result.Message != null)
             {
                 ModelState.AddModelError(result.Code.ToString(), result.Message);
@@ -600,7 +600,7 @@ namespace ApiCore.Controllers.v1
 
             var userModelOK = await _accountService.NewUserList(model);
 
-            if (userModelOK.Code != 1)
+            if (userModelOK.Code != LoggingEvents.GenericOk)
             {
                 ModelState.AddModelError("NewAccount", "Failed to add user");
                 return BadRequest(ModelState);

@@ -1,6 +1,7 @@
 using Business.Helpers;
 using Business.Services.Abstract;
 using Business.ViewModels;
+using Common;
 using Data.Models;
 using Data.Models.Entity;
 using Microsoft.AspNetCore.Cors;
@@ -82,7 +83,7 @@ namespace ApiCore.Controllers.v1
         {
             if(id == Guid.Empty) return BadRequest("Error deleting tag: Empty id");
             var result = await _tagService.DeleteTag(id);
-            if (result == 1) return Ok();
+            if (result == LoggingEvents.GenericOk) return Ok();
             ModelState.AddModelError("Error", "Error deleting tag: code " + result.ToString());
             return BadRequest(ModelState);
         }

@@ -1,6 +1,7 @@
 using Business.Helpers;
 using Business.Services.Abstract;
 using Business.ViewModels;
+using Common;
 using Common.Models;
 using Common.Services.Abstract;
 using Data.Models;
@@ -66,7 +67,7 @@ namespace ApiCore.Controllers.v1
         {
             if (id == Guid.Empty) return BadRequest("Empty Field");
             var result = await _valsanoInsightService.DeleteInsight(id);
-            if (result == 1) return Ok(result);
+            if (result == LoggingEvents.GenericOk) return Ok(result);
             ModelState.AddModelError(result.ToString(), "");
             return BadRequest(ModelState);
         }

@@ -1,6 +1,7 @@
 using Business.Helpers;
 using Business.Services.Abstract;
 using Business.ViewModels.EventViewModels;
+using Common;
 using Common.Models;
 using Common.SecurityItems;
 using Data.Models;
@@ -204,7 +205,7 @@ namespace BelmeTix.Controllers.v1
 			Guid.TryParse(user.Id, out Guid userId);
 
 			var result = await _eventService.DeleteEvent(id, userId);
-			if (result == 1) return Ok();
+			if (result == LoggingEvents.GenericOk) return Ok();
 
 			ModelState.AddModelError("Error", "Error deleting event: code " + result);
 			return BadRequest(ModelState);
