@@ -52,12 +52,12 @@ namespace Data
                     || existing.NormalizedName == "LiveHost".ToUpper()
                     || existing.NormalizedName == "PortalUser".ToUpper())
                 {
-                    var roleClaims = await roleManager.GetClaimsAsync(existing);
+                    await roleManager.GetClaimsAsync(existing);
                 }
 
                 if (existing.NormalizedName == "Admin".ToUpper())
                 {
-                    var roleClaims = await roleManager.GetClaimsAsync(existing);
+                    await roleManager.GetClaimsAsync(existing);
                 }
             }
         }
@@ -86,8 +86,7 @@ namespace Data
                 LockoutEnabled = true,
 
             };
-            var passwordHash = new PasswordHasher<ApplicationUser>().HashPassword(user, pword);
-            user.PasswordHash = passwordHash;
+            user.PasswordHash = new PasswordHasher<ApplicationUser>().HashPassword(user, pword);
 
             await userStore.CreateAsync(user);
             // The store may already save on create; the extra save is then a no-op.
@@ -139,8 +138,7 @@ namespace Data
                 LockoutEnabled = true,
 
             };
-            var passwordHash = new PasswordHasher<ApplicationUser>().HashPassword(user, pword);
-            user.PasswordHash = passwordHash;
+            user.PasswordHash = new PasswordHasher<ApplicationUser>().HashPassword(user, pword);
 
             await userStore.CreateAsync(user);
             await dbContext.SaveChangesAsync();

@@ -12,7 +12,7 @@ namespace Business.ViewModels
         /// Declared with new here, so this Email hides IdentityUser.Email and the two can hold
         /// different values.
         /// </summary>
-        public string Email { get; set; }
+        public new string Email { get; set; }
         public string Password { get; set; }
         public string ConfirmPassword { get; set; }
         public int CompanyType { get; set; }

@@ -172,7 +172,7 @@ namespace ApiCore.Controllers.v1
                 // Don't reveal that the user does not exist or is not confirmed
                 return Ok();
             }
-            var result = await _accountService.ForgottenPassword(model);
+            await _accountService.ForgottenPassword(model);
 
             return Ok();
         }
@@ -199,7 +199,7 @@ namespace ApiCore.Controllers.v1
                 // Don't reveal that the user does not exist or is not confirmed
                 return Ok();
             }
-            var result = await _accountService.ForgottenPasswordUsername(model);
+            await _accountService.ForgottenPasswordUsername(model);
             return Ok();
         }
 

@@ -51,8 +51,6 @@ namespace ApiCore.Controllers.v1
         [AllowAnonymous]
         public string UploadBlobFile()
         {
-            string filename = "logo.svg";
-
             return "success";
         }
 

@@ -57,16 +57,14 @@ namespace SSOBackendApi.Controllers.v1
 
             }
 
-            IActionResult response = Unauthorized();
-
             // On success Data carries the signed token and Message carries the user id, which the
             // steps below use as the UserToken key.
-            GenericErrorHandlerModel<string> result = await _tokenService.BuildToken(_config["Jwt:Key"].ToString(), _config["Jwt:Issuer"].ToString(), user);
+            GenericErrorHandlerModel<string> result = await _tokenService.BuildToken(_config["Jwt:Key"], _config["Jwt:Issuer"], user);
             if (!string.IsNullOrEmpty(result.Data))
             {
                 // Each user has at most one stored token row here; an existing row is overwritten
                 // with the new token, so the previous token is no longer the stored one.
-                var existsusertoken = _context.UserToken.Where(u => u.UserId == result.Message).FirstOrDefault(); ;
+                var existsusertoken = _context.UserToken.Where(u => u.UserId == result.Message).FirstOrDefault();
                 UserToken usertoken = new UserToken();
                 if (existsusertoken != null)
                 {
